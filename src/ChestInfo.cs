@@ -209,6 +209,9 @@ public class ChestInfo : MonoBehaviour
 
 	public void TrashChestClicked()
 	{
-
+		PlayerManager.instance.Data_Chests.RemoveEntry(PlayerManager.instance.Data_Chests.GetEntryBy_A((long)RewardChestDisplayed.ChestID));
+		MenuManager.instance.TreasureRewardsWindow.SaveTreasureChestsToPF();
+		MenuManager.instance.TreasureRewardsWindow.InitTreasureChests();
+		HideChestInfo();
 	}
 }

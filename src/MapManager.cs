@@ -270,7 +270,6 @@ public class MapManager : MonoBehaviour {
 
                         } else if (PrefabManager.instance.RollDice(0.04f) && Loot_NumberOfAwardablePerks > 0 && (!PlayerManager.instance.IsPlayingWithStoredTrooper)) {     //PERK
                             mapPiece.Loot = new Loot(typeof(Perk_Vigor));
-                            mapPiece.EncounterType = MapPiece.ENCOUNTER_TYPE.LOOT;
 
                             Loot_NumberOfAwardablePerks--;
 

@@ -69,10 +69,10 @@ public class Perk_Cancer : Perk
         base.BeforeDamageDealt(_dmgInfo);
     }
 
-    protected override void NextAreaReached(int _arenaNumber)
+    protected override void NextSectorReached(int _sectorNumber)
     {
-        base.NextAreaReached(_arenaNumber);
-        // The shot counter resets each time the next area is reached.
+        base.NextSectorReached(_sectorNumber);
+        // The shot counter resets each time the next sector is reached.
         shotsfired = 0;
     }
 

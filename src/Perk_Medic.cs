@@ -51,10 +51,10 @@ public class Perk_Medic: Perk
         base.OnHealthAdded(_amount, _medikitType);
 
         // The extra heal is added with type NONE, so it does not trigger this handler again. A 20
-        // point medikit with a 0.2 bonus adds another 24.
+        // point medikit with a 0.2 bonus adds another 4.
         if (_medikitType != Doom_Namespace.MEDIKIT_TYPE.NONE)
         {
-            PlayerManager.instance.AddHealthToDoom(Mathf.RoundToInt(_amount * (1.0f + (BonusHealthTotal))), Doom_Namespace.MEDIKIT_TYPE.NONE);
+            PlayerManager.instance.AddHealthToDoom(Mathf.RoundToInt(_amount * BonusHealthTotal), Doom_Namespace.MEDIKIT_TYPE.NONE);
             PerkAlert.SpawnPerkAlert(PlayerManager.instance.Player.transform, PerkName);
         }
     }

@@ -57,7 +57,7 @@ public class Perk_SeeThroughWalls : Perk
 		
 		// The "####" format prints nothing for a value that rounds to 0, so 0% would show as an
 		// empty string.
-		if ( PerkRarity == PERK_RARITY.COMMON )
+		if ( PerkRarity == PERK_RARITY.NORMAL )
 		{
 			PerkTooltip_Body ="You have "+ "<color=\"red\">" + ((SeeThroughChance*100)).ToString("####") + "%</color>" + " chance to \nsee loot throught walls.";
 		}

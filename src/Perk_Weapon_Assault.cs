@@ -49,7 +49,7 @@ public class Perk_Weapon_Assault : Perk
 
 		PerkTooltip_Header = PerkName + "(" + PerkLevel.ToString() + ")";
 
-		if ( PerkRarity == PERK_RARITY.COMMON )
+		if ( PerkRarity == PERK_RARITY.NORMAL )
 		{
 			PerkTooltip_Body = "There is " +"<color=\"red\">"+ChanceToGetWeaponTotal * 100 +"%</color>"+" chance\nthat <color=\"red\">Machinegun</color> is equiped\nwhen entering new sector.";
 		}
@@ -78,7 +78,7 @@ public class Perk_Weapon_Assault : Perk
 	
 	void CheckToActivatePerk()
 	{
-		if ( PerkRarity == PERK_RARITY.COMMON )
+		if ( PerkRarity == PERK_RARITY.NORMAL )
 		{
 			// The roll is made before the flag is checked, so a roll is spent even after the perk
 			// has triggered.

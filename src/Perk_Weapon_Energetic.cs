@@ -49,7 +49,7 @@ public class Perk_Weapon_Energetic : Perk
 		
 		PerkTooltip_Header = PerkName + "(" + PerkLevel.ToString() + ")";
 		
-		if ( PerkRarity == PERK_RARITY.COMMON )
+		if ( PerkRarity == PERK_RARITY.NORMAL )
 		{
 			PerkTooltip_Body = "There is " +"<color=\"red\">"+ChanceToGetWeaponTotal * 100 +"%</color>"+" chance\nthat <color=\"red\">Railgun</color> is equiped\nwhen entering new sector.";
 		}
@@ -79,7 +79,7 @@ public class Perk_Weapon_Energetic : Perk
 	
 	void CheckToActivatePerk()
 	{
-		if ( PerkRarity == PERK_RARITY.COMMON )
+		if ( PerkRarity == PERK_RARITY.NORMAL )
 		{
 			// The roll is made before the flag is checked, so a roll is spent even after the perk
 			// has triggered.

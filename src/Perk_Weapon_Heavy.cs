@@ -51,7 +51,7 @@ public class Perk_Weapon_Heavy : Perk
         PerkName = "Heavy";
         PerkTooltip_Header = PerkName + "(" + PerkLevel.ToString() + ")";
 
-        if (PerkRarity == PERK_RARITY.COMMON)
+        if (PerkRarity == PERK_RARITY.NORMAL)
         {
             PerkTooltip_Body = "There is <color=\"red\">" + ChanceToGetWeaponTotal * 100 + "%</color> chance\n" +
                 "that <color=\"red\">Rocket Launcher</color> is equiped\n" +
@@ -86,7 +86,7 @@ public class Perk_Weapon_Heavy : Perk
 
     private void CheckToActivatePerk()
     {
-        if (PerkRarity == PERK_RARITY.COMMON)
+        if (PerkRarity == PERK_RARITY.NORMAL)
         {
             // The dice are rolled even when the perk has already fired; the flag only blocks the
             // grant.

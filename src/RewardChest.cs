@@ -148,7 +148,7 @@ public class RewardChest : MonoBehaviour {
         // the state, so the chest becomes claimable if the new time is already past.
         OpeningTime = date.AddHours(hours * -1).ToBinary();
         // Update ve sloucene promenne!
-        PlayerManager.instance.Data_Chests.GetEntryBy_A(ChestID).Set_A(OpeningTime);                             
+        PlayerManager.instance.Data_Chests.GetEntryBy_A(ChestID).Set_C(OpeningTime);                             
         MenuManager.instance.TreasureRewardsWindow.SaveTreasureChestsToPF();
     }
 
@@ -361,7 +361,6 @@ public class RewardChest : MonoBehaviour {
         Debug.Log("OpeningDateTime je : " + openingTimeDateTime.ToString());
         Debug.Log("ChestID je : " + ChestID.ToString());
         
-        // Starting the unlock writes through Set_C, while speeding it up writes through Set_A.
         PlayerManager.instance.Data_Chests.GetEntryBy_A(ChestID).Set_C(OpeningTime);
         MenuManager.instance.TreasureRewardsWindow.SaveTreasureChestsToPF();
         

@@ -1,12 +1,12 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using BrivaVia.Lantelin;
+using static BrivaVia.Lantelin;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using static global::Doom_Namespace;
+using Doom_Namespace;
 
 /// <summary>
 /// Bonus chest that opens by a timer, a finished video ad, or 2 Blood when no ad is ready. Each

@@ -1,6 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using DigitalRuby.Tween;
-using BrivaVia.Lantelin;
 using System;
 using System.Collections;
 using System.Collections.Generic;

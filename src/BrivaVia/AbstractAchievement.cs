@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Lantelin.Saver;
 using System;
 using UnityEngine;
 

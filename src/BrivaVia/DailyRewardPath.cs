@@ -101,9 +101,27 @@ namespace BrivaVia
 			return rewardIndex == CurrentReward && !IsRewardClaimed(rewardIndex);
 		}
 
+		void Awake()
+		{
+			Load ();
+		}
+
 		void Save()
 		{
-			Debug.LogError ("Method not implemented!");
+			Lantelin.Saver.Lantelin.Save((int)currentReward, "SignUp.DailyRewardPath.currentReward");
+			Lantelin.Saver.Lantelin.Save((int)lastRewardClaimed, "SignUp.DailyRewardPath.lastRewardClaimed");
+		}
+
+		void Load()
+		{
+			if (Lantelin.Saver.Lantelin.Exists("SignUp.DailyRewardPath.currentReward"))
+			{
+				currentReward = Lantelin.Saver.Lantelin.Load<int>("SignUp.DailyRewardPath.currentReward");
+			}
+			if (Lantelin.Saver.Lantelin.Exists("SignUp.DailyRewardPath.lastRewardClaimed"))
+			{
+				lastRewardClaimed = Lantelin.Saver.Lantelin.Load<int>("SignUp.DailyRewardPath.lastRewardClaimed");
+			}
 		}
 	}
 

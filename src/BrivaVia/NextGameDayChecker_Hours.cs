@@ -35,6 +35,7 @@ namespace BrivaVia
 		
 		public void SetCheckAtNow()
 		{
+			Initialize ();
 			// Calling again before the boundary passes does not push it further out.
 			if (System.DateTime.Compare (System.DateTime.Now, nextGameDay) > 0)
 			{
@@ -62,6 +63,7 @@ namespace BrivaVia
 
 		public int GetSecondToNextGameDay()
 		{
+			Initialize ();
 			// Returns 0 once the boundary has passed instead of a negative count.
 			if (System.DateTime.Compare (System.DateTime.Now, nextGameDay) > 0)
 			{

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BrivaVia.Lantelin.Saver;
 
 namespace BrivaVia
 {
