@@ -164,10 +164,7 @@ public class MenuManager : MonoBehaviour
 			weapon.IsLevelDisplayed = true;
 			weapon.IsRankDisplayed = true;
 			weapon.Setup();
-			if (weapon.IsWeaponKnown())
-			{
-				PlayerManager.instance.OwnedWeapons.Add(weapon);
-			}
+			PlayerManager.instance.OwnedWeapons.Add(weapon);
 		}
 		Debug.Log("Weapons screen filled");
 	}
