@@ -102,26 +102,27 @@ public sealed class FileServer : IDisposable
 		{
 			HttpListenerContext context;
 			try { context = listener.GetContext(); } catch { return; }
-			string path = Path.Combine(Folder, Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/'));
-			if (File.Exists(path))
+			try
 			{
-				byte[] body = File.ReadAllBytes(path);
-				context.Response.OutputStream.Write(body, 0, body.Length);
+				string path = Path.Combine(Folder, Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/'));
+				if (File.Exists(path))
+				{
+					byte[] body = File.ReadAllBytes(path);
+					context.Response.OutputStream.Write(body, 0, body.Length);
+				}
+				else
+				{
+					context.Response.StatusCode = 404;
+				}
+				context.Response.Close();
 			}
-			else
-			{
-				context.Response.StatusCode = 404;
-			}
-			context.Response.Close();
+			catch (Exception) { } // the server was stopped while answering
 		}
 	}
 
-	public static string RepoRoot()
+	public static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string thisFile = "")
 	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "stubs", "server")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
+		return Path.GetDirectoryName(Path.GetDirectoryName(thisFile));
 	}
 
 	public void Dispose()
