@@ -492,6 +492,8 @@ public class LantelinTests
 		Save.Save<long>(DateTime.Now.AddHours(-1).ToBinary(), "NextTimeChecker.Hour.Hour.lastCheck");
 		Save.Save<long>(DateTime.Now.AddMinutes(1).ToBinary(), "NextTimeChecker.Minute.Minute.lastCheck");
 		Restart();
+		World.Wait(1.1f);
+		Assert.InRange((int)TimeSpan.Parse(UnityEngine.Object.FindObjectOfType<NextGameDayHoursTimeLabel>().text.text).TotalSeconds, expected - 5, expected);
 		Assert.False(BrivaVia.Lantelin.NextTimeChecker.FreeChests.IsNextGameDay());
 		Assert.False(new GameObject("Day").AddComponent<NextDayChecker>().IsNextDay());
 		Assert.True(new GameObject("Hour").AddComponent<NextHourChecker>().IsNextHour());
