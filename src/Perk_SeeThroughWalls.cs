@@ -21,7 +21,7 @@ public class Perk_SeeThroughWalls : Perk
 		}
 	}
 	/// <summary>
-	/// COMMON gives 0, which skips both the multiplier and the alert in OnBeforeAmmoAdded.
+	/// NORMAL gives 0, which skips both the multiplier and the alert in OnBeforeAmmoAdded.
 	/// </summary>
 	public float BonusAmmo
 	{
