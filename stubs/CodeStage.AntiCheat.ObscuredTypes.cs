@@ -43,8 +43,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
 		public static implicit operator float(ObscuredFloat value) { return value.hiddenValue; }
-
-		public override string ToString() { return hiddenValue.ToString(); }
 	}
 
 	[Serializable]

@@ -20,16 +20,6 @@ namespace UnityEngine.Events
 				m_Calls.Add(call);
 		}
 
-		protected void RemoveCall(Delegate call)
-		{
-			m_Calls.RemoveAll(d => d.Equals(call));
-		}
-
-		public void RemoveAllListeners()
-		{
-			m_Calls.Clear();
-		}
-
 		// A copy, so listeners added or removed during Invoke take effect from the next Invoke.
 		protected List<Delegate> Calls()
 		{
@@ -41,7 +31,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
 		public void Invoke()
 		{
@@ -54,7 +43,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0)
 		{
@@ -67,7 +55,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0, T1> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0, T1 arg1)
 		{

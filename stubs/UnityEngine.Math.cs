@@ -8,19 +8,6 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-		public static bool operator ==(Vector2 a, Vector2 b) { return a.x == b.x && a.y == b.y; }
-		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public override bool Equals(object o) { return o is Vector2 v && v == this; }
-		public override int GetHashCode() { return HashCode.Combine(x, y); }
-		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 
 	public struct Vector3
@@ -38,15 +25,11 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
-		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public override bool Equals(object o) { return o is Vector3 v && v.x == x && v.y == y && v.z == z; }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
@@ -75,20 +58,16 @@ namespace UnityEngine
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		static Quaternion AxisAngle(Vector3 axis, float rad)
 		{
 			float s = (float)Math.Sin(rad / 2);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(rad / 2));
 		}
 
-		public static Quaternion Euler(float x, float y, float z)
+		public static Quaternion Euler(Vector3 e)
 		{
-			return AxisAngle(Vector3.up, y * Mathf.Deg2Rad) * AxisAngle(new Vector3(1, 0, 0), x * Mathf.Deg2Rad) * AxisAngle(Vector3.forward, z * Mathf.Deg2Rad);
+			return AxisAngle(Vector3.up, e.y * Mathf.Deg2Rad) * AxisAngle(new Vector3(1, 0, 0), e.x * Mathf.Deg2Rad) * AxisAngle(Vector3.forward, e.z * Mathf.Deg2Rad);
 		}
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
 		public Vector3 eulerAngles
 		{
@@ -110,7 +89,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Norm(ex * Mathf.Rad2Deg), Norm(ey * Mathf.Rad2Deg), Norm(ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 		static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; return a; }
 
@@ -129,10 +107,6 @@ namespace UnityEngine
 			float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
 			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
-
-		public override bool Equals(object o) { return o is Quaternion q && q.x == x && q.y == y && q.z == z && q.w == w; }
-		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
-		public override string ToString() { return string.Format("({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w); }
 	}
 
 	public struct Rect
@@ -152,22 +126,17 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public float distance { get; set; }
 	}
 
 	public struct Color
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
 		public static Color blue { get { return new Color(0, 0, 1, 1); } }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static bool operator ==(Color p, Color q) { return p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a; }
 		public static bool operator !=(Color p, Color q) { return !(p == q); }
 		public override bool Equals(object o) { return o is Color c && c == this; }
@@ -180,37 +149,20 @@ namespace UnityEngine
 		public byte r, g, b, a;
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32((byte)Math.Round(Mathf.Clamp01(c.r) * 255), (byte)Math.Round(Mathf.Clamp01(c.g) * 255),
-				(byte)Math.Round(Mathf.Clamp01(c.b) * 255), (byte)Math.Round(Mathf.Clamp01(c.a) * 255));
-		}
-		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
 	}
 
 	public struct Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
+		public const float Deg2Rad = (float)Math.PI / 180f;
+		public const float Rad2Deg = 180f / (float)Math.PI;
 		// Unity rounds half to even.
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int f) { return Math.Abs(f); }
-		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
 	}
 
 	public static class Random
@@ -222,6 +174,5 @@ namespace UnityEngine
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		// Both ends inclusive.
 		public static float Range(float min, float max) { return min + (float)(rng.Next(0, 16777217) / 16777216.0) * (max - min); }
-		public static float value { get { return Range(0f, 1f); } }
 	}
 }

@@ -227,7 +227,7 @@ namespace UnityEngine
 		// Builds the copy inactive (no lifecycle yet), records every original -> copy pair.
 		static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
 		{
-			GameObject go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
+			GameObject go = new GameObject(src.name, src.transform is RectTransform);
 			go.m_active = false;
 			map[src] = go;
 			Transform st = src.transform, t = go.transform;

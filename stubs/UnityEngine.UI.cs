@@ -4,29 +4,21 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-	public abstract class UIBehaviour : MonoBehaviour
-	{
-	}
-
-	public abstract class Graphic : UIBehaviour
+	public abstract class Graphic : MonoBehaviour
 	{
 		[SerializeField] private Color m_Color = Color.white;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-	}
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		[SerializeField] private string m_Text = string.Empty;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		[SerializeField] private Sprite m_Sprite;
 		[SerializeField] private float m_FillAmount = 1.0f;
@@ -34,10 +26,10 @@ namespace UnityEngine.UI
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 
 		// As in Unity, the fill is clamped to 0..1.
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+		public float fillAmount { set { m_FillAmount = Mathf.Clamp01(value); } }
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		[SerializeField] private bool m_Interactable = true;
 
@@ -52,7 +44,7 @@ namespace UnityEngine.UI
 		[SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
 		// A tap is played by calling button.onClick.Invoke().
-		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 	}
 
 	public class InputField : Selectable
@@ -77,6 +69,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
 	}
 }

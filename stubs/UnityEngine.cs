@@ -34,13 +34,11 @@ namespace UnityEngine
 
 		public override string ToString() { return IsNull(this) ? "null" : name + " (" + GetType().FullName + ")"; }
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { if (!ReferenceEquals(obj, null)) UnityRuntime.QueueDestroy(obj, t); }
+		public static void Destroy(Object obj) { if (!ReferenceEquals(obj, null)) UnityRuntime.QueueDestroy(obj, 0f); }
 		// No scene loading here: every object already survives.
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)UnityRuntime.Clone(original, null, false, default(Vector3), default(Quaternion)); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)UnityRuntime.Clone(original, parent, false, default(Vector3), default(Quaternion)); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return UnityRuntime.Clone(original, null, true, position, rotation); }
 
 		public static T FindObjectOfType<T>() where T : Object
@@ -61,18 +59,14 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool m_active = true;
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, new Type[0]) { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name) : this(name, false) { }
+		internal GameObject(string name, bool rect)
 		{
 			this.name = name;
-			bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
 			Transform t = rect ? new RectTransform() : new Transform();
 			t.gameObject = this;
 			this.components.Add(t);
 			UnityRuntime.objects.Add(this);
-			foreach (Type c in components)
-				if (!typeof(Transform).IsAssignableFrom(c)) AddComponent(c);
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
@@ -97,8 +91,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
 				if (type == typeof(RectTransform) && !(transform is RectTransform)) UnityRuntime.ReplaceTransform(this, new RectTransform());
@@ -125,7 +118,6 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) { transform.BroadcastMessage(methodName, options); }
 	}
 
 	public class Component : Object
@@ -135,7 +127,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_gameObject.transform; } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 
 		public T GetComponentInChildren<T>()
 		{
@@ -240,23 +231,19 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in UnityRuntime.coroutines) if (c.owner == this) c.done = true;
 		}
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			UnityRuntime.invokes.Add(new UnityRuntime.Invocation { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate });
 		}
 		public void CancelInvoke() { UnityRuntime.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { UnityRuntime.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return UnityRuntime.invokes.Exists(i => i.owner == this && i.method == methodName); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_parent;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -276,13 +263,12 @@ namespace UnityEngine
 			set { localRotation = ReferenceEquals(m_parent, null) ? value : UnityRuntime.Inverse(m_parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
+		public Transform parent { get { return m_parent; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform parent, bool worldPositionStays)
@@ -309,10 +295,9 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			T so = (T)Activator.CreateInstance(typeof(T), true);
 			UnityRuntime.CallByName(so, "Awake");
 			UnityRuntime.CallByName(so, "OnEnable");
 			return so;
@@ -333,36 +318,29 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		Sprite() { }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot };
+			return new Sprite { texture = texture };
 		}
 	}
-
-	public sealed class AudioClip : Object { }
 
 	// The sound device is not rebuilt: Play prints what would sound.
 	public sealed class AudioSource : Behaviour
 	{
 		public float pitch { get; set; } = 1f;
-		public float volume { get; set; } = 1f;
-		public AudioClip clip { get; set; }
 		public bool isPlaying { get; private set; }
 		public void Play()
 		{
 			isPlaying = true;
-			Debug.Log("Sound: " + name + (ReferenceEquals(clip, null) ? "" : " (" + clip.name + ")") + " pitch " + pitch.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+			Debug.Log("Sound: " + name + " pitch " + pitch.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 		}
 		public void Stop() { isPlaying = false; }
 	}
 
 	public sealed class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-		public bool Play() { isPlaying = true; return true; }
+		public bool Play() { return true; }
 	}
 
 	public sealed class Light : Behaviour { }
@@ -370,11 +348,8 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		public uint randomSeed { get; set; }
-		public bool isPlaying { get; private set; }
-		public float time { get; private set; }
-		public void Simulate(float t, bool withChildren, bool restart) { time = restart ? t : time + t; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Simulate(float t, bool withChildren, bool restart) { }
+		public void Play() { }
 	}
 
 	public class Collider : Component
@@ -390,7 +365,6 @@ namespace UnityEngine
 			if (t < 0 || t > maxDistance) return false;
 			hitInfo.point = ray.GetPoint(t);
 			hitInfo.normal = denom < 0 ? n : -n;
-			hitInfo.distance = t;
 			return true;
 		}
 	}
@@ -462,34 +436,29 @@ namespace UnityEngine
 	}
 
 	// A real HTTP GET of the URL, started at once.
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient();
 		readonly System.Threading.Tasks.Task task;
 		byte[] bytes;
-		string m_error;
 		Texture2D m_texture;
 
 		public WWW(string url)
 		{
-			this.url = url;
 			task = System.Threading.Tasks.Task.Run(async () =>
 			{
 				try
 				{
 					using (System.Net.Http.HttpResponseMessage r = await client.GetAsync(url))
 					{
-						if (!r.IsSuccessStatusCode) m_error = (int)r.StatusCode + " " + r.ReasonPhrase;
-						else bytes = await r.Content.ReadAsByteArrayAsync();
+						if (r.IsSuccessStatusCode) bytes = await r.Content.ReadAsByteArrayAsync();
 					}
 				}
-				catch (Exception e) { m_error = e.Message; }
+				catch (Exception) { }
 			});
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
-		public string error { get { return isDone ? m_error : null; } }
 		public string text { get { return isDone && bytes != null ? System.Text.Encoding.UTF8.GetString(bytes) : ""; } }
 		// Size read from the PNG header; 0x0 for anything else.
 		public Texture2D texture
@@ -508,7 +477,6 @@ namespace UnityEngine
 				return m_texture;
 			}
 		}
-		public void Dispose() { }
 	}
 
 	public static class Debug
@@ -522,7 +490,6 @@ namespace UnityEngine
 	{
 		internal static double timeD;
 		public static float deltaTime { get; internal set; }
-		public static float time { get { return (float)timeD; } }
 		public static float realtimeSinceStartup { get { return (float)Application.realtime; } }
 		public static int frameCount { get; internal set; }
 	}
@@ -620,8 +587,6 @@ namespace UnityEngine
 		}
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "string") ?? defaultValue; }
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void Save()
 		{
 			string file = FilePath;
@@ -634,10 +599,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -645,7 +608,6 @@ namespace UnityEngine
 	{
 		public string fileName { get; set; }
 		public string menuName { get; set; }
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
