@@ -39,16 +39,12 @@ public class ChestInfo : MonoBehaviour
 
 	/// <summary>
 	/// Called once a second by InvokeRepeating from ShowWindow and stopped by CancelInvoke in
-	/// HideChestInfo; the null check skips the tick when no chest has been shown yet. The quick
-	/// price falls with the time left, so it is refreshed too.
+	/// HideChestInfo; the null check skips the tick when no chest has been shown yet.
 	/// </summary>
 	void RefreshTimeLeftCoroutine()
 	{
 		if (RewardChestDisplayed != null)
-		{
 			TimeLeft_Text.text = PrefabManager.instance.GetFormattedTime_Hours((int)RewardChestDisplayed.TimeLeft.TotalSeconds);
-			RefreshActualPriceToOpen();
-		}
 	}
 
 
