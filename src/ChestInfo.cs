@@ -39,12 +39,16 @@ public class ChestInfo : MonoBehaviour
 
 	/// <summary>
 	/// Called once a second by InvokeRepeating from ShowWindow and stopped by CancelInvoke in
-	/// HideChestInfo; the null check skips the tick when no chest has been shown yet.
+	/// HideChestInfo; the null check skips the tick when no chest has been shown yet. The quick
+	/// price falls with the time left, so it is refreshed too.
 	/// </summary>
 	void RefreshTimeLeftCoroutine()
 	{
 		if (RewardChestDisplayed != null)
+		{
 			TimeLeft_Text.text = PrefabManager.instance.GetFormattedTime_Hours((int)RewardChestDisplayed.TimeLeft.TotalSeconds);
+			RefreshActualPriceToOpen();
+		}
 	}
 
 

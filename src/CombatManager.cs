@@ -442,6 +442,7 @@ public class CombatManager : MonoBehaviour
 				PlayerManager.instance.PlayerWeapon_Equiped.WeaponInCombatUI.Show (false);
 
 				PlayerManager.instance.PlayerWeapon_Equiped = weapon;	
+				SelectedWeaponIndex = PlayerManager.instance.WeaponsFoundInCombat.IndexOf (weapon);
 
 				PlayerManager.instance.PlayerWeapon_Equiped.WeaponInCombatUI.Show (true);
 				PlayerManager.instance.PlayerWeapon_Equiped.WeaponInCombatUI.RefreshAmmoCounter ();

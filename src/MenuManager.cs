@@ -166,6 +166,7 @@ public class MenuManager : MonoBehaviour
 			weapon.Setup();
 			PlayerManager.instance.OwnedWeapons.Add(weapon);
 		}
+		PlayerManager.instance.RefreshMaxAmmo();
 		Debug.Log("Weapons screen filled");
 	}
 

@@ -63,7 +63,7 @@ public class CombatTests
 		Assert.Equal(96, cm.Enemies[2, 1].Health_Current);
 		Assert.Equal(100, cm.Enemies[1, 0].Health_Current);
 		Assert.Equal(49, pm.Ammo_Current[AMMO_TYPE.BULLETS]);
-		Assert.Equal("49/100", mg.WeaponInCombatUI.Ammo_Text.text);
+		Assert.Equal("49/200", mg.WeaponInCombatUI.Ammo_Text.text);
 		Assert.Equal(1, shots);
 		Assert.Equal(1, spent);
 		Assert.Contains(cm.Particles_Root.GetComponentsInChildren<DmgLabel>(), l => l.Dmg_Text.text == "12");
@@ -98,11 +98,10 @@ public class CombatTests
 		Assert.Equal(88, cm.Enemies[1, 1].Health_Current);
 		Assert.Equal(0, pm.Ammo_Current[AMMO_TYPE.NONE]);
 
-		// Max ammo of a type is the largest among held weapons using it.
+		// Max ammo of a type is the largest among the account's weapons using it, held or not.
 		TMap.Arm(s, WEAPON_TYPE.MACHINEGUN, 500);
-		Assert.Equal(100, pm.Ammo_Current[AMMO_TYPE.BULLETS]);
-		TMap.Arm(s, WEAPON_TYPE.MINIGUN, 500);
 		Assert.Equal(200, pm.Ammo_Current[AMMO_TYPE.BULLETS]);
+		TMap.Arm(s, WEAPON_TYPE.MINIGUN, 0);
 
 		// Shotgun: the target and every enemy of the front row (the lowest one holding an enemy).
 		TMap.Arm(s, WEAPON_TYPE.SHOTGUN, 3);
@@ -228,5 +227,29 @@ public class CombatTests
 		Assert.False(menu.PlayerPanel.activeSelf);
 		card = menu.PlayerPanelWeapons_Root.GetComponentsInChildren<WeaponBase>(true).Single(w => w.WeaponType == WEAPON_TYPE.MACHINEGUN);
 		Assert.Equal(Color.red, card.WeaponInCombatUI.WeaponBack_Image.color);
+		// The card cycles on from the weapon the panel equipped (issue 10.4).
+		TMap.Tap(mg.WeaponInCombatUI.Weapon_Button);
+		Assert.Same(pistol, pm.PlayerWeapon_Equiped);
+	}
+
+	[Fact]
+	public void Rules_AmmoCounters_PickupAndShot_ShownOnEveryHeldAndPanelCard()
+	{
+		Scene s = World.Start();
+		PlayerManager pm = s.PlayerManager;
+		pm.AddWeaponToDoom(WEAPON_TYPE.MACHINEGUN);
+		WeaponBase mg = pm.WeaponsFoundInCombat[1];
+		System.Func<string> panel = () => s.MenuManager.PlayerPanelWeapons_Root.GetComponentsInChildren<WeaponBase>(true)
+			.Single(w => w != null && w.WeaponType == WEAPON_TYPE.MACHINEGUN).WeaponInCombatUI.Ammo_Text.text;
+
+		// The pistol is equipped; the machinegun's cards show the pickup too.
+		TMap.Tap(TMap.PutLoot(s.MapManager, new Loot(AMMO_TYPE.BULLETS, 30)));
+		Assert.Equal("30/200", mg.WeaponInCombatUI.Ammo_Text.text);
+		Assert.Equal("30/200", panel());
+
+		s.CombatManager.EquipWeapon(WEAPON_TYPE.MACHINEGUN);
+		TMap.Fight(s, 100, (1, 1));
+		TMap.Tap(s.CombatManager.Enemies[1, 1]);
+		Assert.Equal("29/200", panel());
 	}
 }

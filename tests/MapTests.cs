@@ -263,6 +263,21 @@ public class MapTests
 	}
 
 	[Fact]
+	public void Rules_AmmoPickup_KeptWithOnlyThePistol_WeaponFoundLaterHasIt()
+	{
+		Scene s = World.Start();
+		PlayerManager pm = s.PlayerManager;
+		TMap.Tap(TMap.PutLoot(s.MapManager, new Loot(AMMO_TYPE.SHELLS, 9)));
+		Assert.Equal(9, pm.Ammo_Current[AMMO_TYPE.SHELLS]);
+
+		pm.Data_Weapons.GetEntry((int)WEAPON_TYPE.SHOTGUN).Set_B(1);
+		s.MenuManager.FillWeaponsScreen();
+		TMap.Tap(TMap.PutLoot(s.MapManager, new Loot(Loot.PICKUP_TYPE.WEAPON)));
+		WeaponBase shotgun = pm.WeaponsFoundInCombat.Single(w => w.WeaponType == WEAPON_TYPE.SHOTGUN);
+		Assert.Equal("9/25", shotgun.WeaponInCombatUI.Ammo_Text.text);
+	}
+
+	[Fact]
 	public void Rules_LootKinds_EachPickupGivesItsReward()
 	{
 		Scene s = World.Start();
@@ -272,6 +287,7 @@ public class MapTests
 		int taken = m.LootTaken;
 
 		pm.Data_Weapons.GetEntry((int)WEAPON_TYPE.SHOTGUN).Set_B(1);
+		s.MenuManager.FillWeaponsScreen();
 		take(new Loot(Loot.PICKUP_TYPE.WEAPON));
 		Assert.Contains(pm.WeaponsFoundInCombat, w => w.WeaponType == WEAPON_TYPE.SHOTGUN);
 		Assert.Equal("New Weapon Obtained!", s.MessageWindow.Message_Text.text);
@@ -283,8 +299,8 @@ public class MapTests
 		Assert.Equal(9, pm.Ammo_Current[AMMO_TYPE.SHELLS]);
 		take(new Loot(AMMO_TYPE.SHELLS, 30));
 		Assert.Equal(25, pm.Ammo_Current[AMMO_TYPE.SHELLS]);
-		take(new Loot(AMMO_TYPE.ROCKETS, 5));
-		Assert.Equal(0, pm.Ammo_Current[AMMO_TYPE.ROCKETS]);
+		take(new Loot(AMMO_TYPE.ROCKETS, 15));
+		Assert.Equal(10, pm.Ammo_Current[AMMO_TYPE.ROCKETS]);
 
 		pm.Player.Health_Current = 50;
 		take(new Loot(MEDIKIT_TYPE.NORMAL, 0));

@@ -184,6 +184,10 @@ public class PerkTests
 		TMap.Tap(s.CombatManager.Enemies[1, 1]);
 		Assert.Equal(15, pm.Ammo_Current[AMMO_TYPE.BULLETS]);
 		Assert.Equal(1, Alerts(s, "Scavenger"));
+		// A pistol shot spends nothing: no roll, no alert (issue 10.3).
+		s.CombatManager.EquipWeapon(WEAPON_TYPE.PISTOL);
+		TMap.Tap(s.CombatManager.Enemies[1, 1]);
+		Assert.Equal(1, Alerts(s, "Scavenger"));
 	}
 
 	[Fact]

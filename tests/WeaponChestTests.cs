@@ -144,13 +144,15 @@ public class WeaponChestTests
 		World.Wait(1.1f);
 		Assert.StartsWith("02:59:5", iron.ClockTime_Text.text);
 		Assert.Equal("18", iron.OpenForGemsAmount_Text.text);
+		iron.ChestButton.onClick.Invoke();
+		Assert.Equal("18", info.OpenForGemsAmount_Text.text);
 		iron.OpeningTime = DateTime.Now.AddMinutes(60).ToBinary();
 		World.Wait(1.1f);
 		Assert.StartsWith("00:59:5", iron.ClockTime_Text.text);
 		Assert.Equal("6", iron.OpenForGemsAmount_Text.text);
+		Assert.Equal("6", info.OpenForGemsAmount_Text.text);
 
 		pm.Blood = 5;
-		iron.ChestButton.onClick.Invoke();
 		Assert.True(info.OpenForGems_GO.activeSelf);
 		Tap(info.OpenForGems_GO, "QuickUnlock_Button");
 		Assert.Equal("Not enough Blood!", Message(s));
