@@ -105,17 +105,34 @@ After each command a few short frames run (0.1 s of game time).");
 	public static List<Button> TappableButtons()
 	{
 		List<Button> result = new List<Button>();
-		if (scene.TapBlocker != null && scene.TapBlocker.gameObject.activeInHierarchy)
+		if (UnityEngine.Object.FindObjectOfType<TapBlocker>() != null)
 			return result; // the tap blocker covers the whole screen
-		// A hidden map piece is covered by its Hidden_Image, which takes the tap in the game.
+		// A hidden map piece is covered by its Hidden_Image, which takes the tap in the game; the
+		// start cell's first piece object, which its grid slot no longer holds, lies under the real one.
 		HashSet<Button> covered = new HashSet<Button>();
 		foreach (MapPieceUI piece in UnityEngine.Object.FindObjectsOfType<MapPieceUI>())
-			if (piece.Hidden_Image != null && piece.Hidden_Image.gameObject.activeInHierarchy)
+			if ((piece.Hidden_Image != null && piece.Hidden_Image.gameObject.activeInHierarchy)
+				|| (piece.owner != null && MapManager.instance.MapPieces[piece.owner.Row, piece.owner.Column] != piece.owner))
 				covered.Add(piece.Encounter_Button);
+		// A shown full-screen window takes the taps beneath it: only the topmost one's buttons count.
+		Transform window = TopWindow();
 		foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
-			if (b.enabled && b.interactable && !covered.Contains(b))
+			if (b.enabled && b.interactable && !covered.Contains(b) && (window == null || IsUnder(b.transform, window)))
 				result.Add(b);
 		return result;
+	}
+
+	// The shown full-screen window drawn last (the topmost: later in the hierarchy), or null.
+	static Transform TopWindow()
+	{
+		FullScreenPanel[] shown = UnityEngine.Object.FindObjectsOfType<FullScreenPanel>();
+		if (shown.Length == 0)
+			return null;
+		Transform root = shown[0].transform;
+		while (root.parent != null)
+			root = root.parent;
+		FullScreenPanel[] drawn = root.GetComponentsInChildren<FullScreenPanel>();
+		return drawn[drawn.Length - 1].transform;
 	}
 
 	static void ListButtons()
@@ -224,9 +241,16 @@ After each command a few short frames run (0.1 s of game time).");
 	}
 
 	// The texts on the button (Texts below it), else the text beside it (a Text under its parent),
-	// then the pictures shown on it (sprites of its Images). A map piece also tells its place.
+	// then the pictures shown on it (sprites of its Images). A map piece also tells its place, and
+	// shows its loot's picture, which hangs under the piece, not under its button.
 	public static string Label(Button b)
 	{
+		MapPieceUI mapPiece = null;
+		foreach (MapPieceUI piece in UnityEngine.Object.FindObjectsOfType<MapPieceUI>())
+			if (piece.Encounter_Button == b && piece.owner != null)
+				mapPiece = piece;
+		Transform loot = mapPiece != null && mapPiece.owner.Loot != null && mapPiece.owner.Loot.LootUI != null
+			&& IsUnder(mapPiece.owner.Loot.LootUI.transform, mapPiece.transform) ? mapPiece.owner.Loot.LootUI.transform : null;
 		List<string> own = new List<string>();
 		string beside = null;
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
@@ -243,15 +267,14 @@ After each command a few short frames run (0.1 s of game time).");
 		List<string> sprites = new List<string>();
 		foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
 		{
-			if (!i.enabled || !IsUnder(i.transform, b.transform) || (i.sprite == null && i.color == Color.white))
+			if (!i.enabled || !(IsUnder(i.transform, b.transform) || (loot != null && IsUnder(i.transform, loot))) || (i.sprite == null && i.color == Color.white))
 				continue;
 			string picture = (i.sprite != null ? i.sprite.name : i.name) + (i.color == Color.white ? "" : " " + ColorName(i.color));
 			if (!sprites.Contains(picture))
 				sprites.Add(picture);
 		}
-		foreach (MapPieceUI piece in UnityEngine.Object.FindObjectsOfType<MapPieceUI>())
-			if (piece.Encounter_Button == b && piece.owner != null)
-				label = "row " + piece.owner.Row + " col " + piece.owner.Column + " " + piece.owner.PieceType;
+		if (mapPiece != null)
+			label = "row " + mapPiece.owner.Row + " col " + mapPiece.owner.Column + " " + mapPiece.owner.PieceType;
 		Enemy enemy = b.GetComponent<Enemy>();
 		if (enemy != null)
 			label = "row " + enemy.Row + " col " + enemy.Column;

@@ -48,6 +48,14 @@ public class Scene
 	public List<SocialButton> SocialButtons = new List<SocialButton>();
 }
 
+/// <summary>
+/// Marks a window drawn over the whole screen: while it is shown, its backdrop takes the taps on
+/// what lies beneath it, as a full-screen panel does in the game.
+/// </summary>
+public class FullScreenPanel : MonoBehaviour
+{
+}
+
 public static class SceneBuilder
 {
 	/// <summary>
@@ -273,6 +281,7 @@ public static class SceneBuilder
 		// Tooltip: a tap on it closes it.
 		GameObject tooltipGO = Go("Tooltip", holder);
 		Tooltip tooltip = Add<Tooltip>(tooltipGO);
+		Add<FullScreenPanel>(tooltipGO);
 		tooltip.Header_Text = Label(tooltipGO, "Header_Text", "");
 		tooltip.Body_Text = Label(tooltipGO, "Body_Text", "");
 		Button close = Btn(tooltipGO, "Close_Button", null, tooltip.DestroySelf);
@@ -449,8 +458,10 @@ public static class SceneBuilder
 		combat.Enemies_Root = Go("Enemies_Root", combatScreen);
 		combat.Particles_Root = Go("Particles_Root", combatScreen);
 		player.InCombatWeapons_Root = Go("InCombatWeapons_Root", combatScreen).transform;
-		DeathAlert deathAlert = Child<DeathAlert>(combatScreen, "DeathAlert");
-		deathAlert.Blood_Image = Img(deathAlert.gameObject, "Blood_Image");
+		// The warning listens only while enabled, so it stays outside the screens and hears the
+		// heals made on the map too; its picture shows on the combat screen.
+		DeathAlert deathAlert = Child<DeathAlert>(canvas, "DeathAlert");
+		deathAlert.Blood_Image = Img(combatScreen, "Blood_Image");
 		deathAlert.Blood_Image.gameObject.SetActive(false);
 		Label(deathAlert.Blood_Image.gameObject, "LowHealth_Text", "Low health!");
 
@@ -492,6 +503,7 @@ public static class SceneBuilder
 		// Windows.
 		SectorOverview overview = Child<SectorOverview>(canvas, "SectorOverview");
 		overview.OverviewPanel_GO = Go("OverviewPanel_GO", overview.gameObject, false);
+		Add<FullScreenPanel>(overview.OverviewPanel_GO);
 		GameObject op = overview.OverviewPanel_GO;
 		overview.Title_Text = Label(op, "Title_Text", "");
 		overview.SectorExplore_Text = Label(op, "SectorExplore_Text", "");
@@ -511,6 +523,7 @@ public static class SceneBuilder
 		menu.ChestInfoWindow = s.ChestInfo;
 
 		GameObject ratePanel = Go("RateMe_Panel", canvas, false);
+		Add<FullScreenPanel>(ratePanel);
 		Label(ratePanel, "Question_Text", "Enjoying the game? Please rate it!");
 		// As the inspector wires them: OpenRateMe, AlreadyRated = true, hide the panel.
 		RateMe rateMe = s.Lantelin.rateMe;
@@ -523,6 +536,7 @@ public static class SceneBuilder
 
 		GameObject messageGO = Go("MessageWindow", canvas, false);
 		MessageWindow message = Add<MessageWindow>(messageGO);
+		Add<FullScreenPanel>(messageGO);
 		message.Message_Text = Label(messageGO, "Message_Text", "");
 		message.Detail_Text = Label(messageGO, "Detail_Text", "");
 		message.Close_Button = Btn(messageGO, "Close_Button", "OK", message.CloseClicked);
@@ -531,6 +545,7 @@ public static class SceneBuilder
 
 		GameObject promptGO = Go("PromptWindow", canvas, false);
 		PromptWindow prompt = Add<PromptWindow>(promptGO);
+		Add<FullScreenPanel>(promptGO);
 		prompt.Title_Text = Label(promptGO, "Title_Text", "");
 		prompt.Body_Text = Label(promptGO, "Body_Text", "");
 		Btn(promptGO, "Ok_Button", "OK", prompt.OkClicked);
@@ -573,6 +588,7 @@ public static class SceneBuilder
 		CodeRedeemerPanel panel = Add<CodeRedeemerPanel>(go);
 		Btn(go, "RedeemCode_Button", "Redeem a code", panel.Show);
 		panel.panel = Go("Panel", go, false);
+		Add<FullScreenPanel>(panel.panel);
 		panel.codeInput = Child<InputField>(panel.panel, "Code_Input");
 		panel.codeInput.onValueChanged.AddListener(panel.RefreshRedeemer);
 		panel.redeemButton = Btn(panel.panel, "Redeem_Button", "Redeem", panel.RedeemTapped);
@@ -590,6 +606,7 @@ public static class SceneBuilder
 		SocialPanel sp = Add<SocialPanel>(go);
 
 		sp.gamePanel = Go("GamePanel", go, false);
+		Add<FullScreenPanel>(sp.gamePanel);
 		sp.gameIcon = Img(sp.gamePanel, "GameIcon");
 		sp.gameName = Label(sp.gamePanel, "GameName_Text", "");
 		sp.gameDescription = Label(sp.gamePanel, "GameDescription_Text", "");
@@ -600,6 +617,7 @@ public static class SceneBuilder
 		Btn(sp.gamePanel, "GameCancel_Button", "Cancel", sp.NewGameCancelTapped);
 
 		sp.messagePanel = Go("MessagePanel", go, false);
+		Add<FullScreenPanel>(sp.messagePanel);
 		sp.messageSubject = Label(sp.messagePanel, "MessageSubject_Text", "");
 		sp.messageBody = Label(sp.messagePanel, "MessageBody_Text", "");
 		Button msgLink = Btn(sp.messagePanel, "MessageLink_Button", null, sp.MessageLinkTapped);
@@ -664,6 +682,7 @@ public static class SceneBuilder
 	{
 		GameObject go = Go("ChestInfo", parent, false);
 		ChestInfo info = Add<ChestInfo>(go);
+		Add<FullScreenPanel>(go);
 		info.Chest_Wooden_GO = Picture(go, "Chest_Wooden_GO", "Chest_Wooden");
 		info.Chest_Iron_GO = Picture(go, "Chest_Iron_GO", "Chest_Iron");
 		info.Chest_Silver_GO = Picture(go, "Chest_Silver_GO", "Chest_Silver");

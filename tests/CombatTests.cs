@@ -158,7 +158,7 @@ public class CombatTests
 		Enemy e = s.CombatManager.Enemies[1, 1];
 		e.Damage = 10;
 		e.AttackCD = 0.5f;
-		DeathAlert alert = s.Combat_Screen.GetComponentInChildren<DeathAlert>();
+		DeathAlert alert = Object.FindObjectOfType<DeathAlert>();
 		doom.Health_Current = 34;
 
 		World.Wait(0.6f);
@@ -189,6 +189,25 @@ public class CombatTests
 		pm.Player.Health_Current = 50;
 		pm.AddHealthToDoom(20, MEDIKIT_TYPE.NORMAL);
 		Assert.Equal(70, pm.Player.Health_Current);
+	}
+
+	[Fact]
+	public void Rules_LowHealthWarning_ClearedByAMedikitOnTheMap()
+	{
+		Scene s = World.Start();
+		PlayerManager pm = s.PlayerManager;
+		DeathAlert alert = Object.FindObjectOfType<DeathAlert>();
+		TMap.Fight(s, 1, (1, 1));
+		pm.Player.Health_Current = 30;
+		pm.InflictDamageToDoom(new DamageInfo(6, false, AMMO_TYPE.NONE, null, 0));
+		Assert.True(alert.Blood_Image.gameObject.activeInHierarchy);
+		TMap.Tap(s.CombatManager.Enemies[1, 1]);
+		World.Wait(1.2f);
+
+		TMap.Tap(TMap.PutLoot(s.MapManager, new Loot(MEDIKIT_TYPE.NORMAL, 0)));
+		Assert.Equal(44, pm.Player.Health_Current);
+		TMap.Fight(s, 1, (1, 1));
+		Assert.False(alert.Blood_Image.gameObject.activeInHierarchy);
 	}
 
 	[Fact]

@@ -278,6 +278,21 @@ public class MapTests
 	}
 
 	[Fact]
+	public void Rules_HostButtons_RevealedLootPieceNamesItsPicture_StartCellListedOnce()
+	{
+		Scene s = World.Start();
+		MapManager m = s.MapManager;
+		MapPiece p = TMap.All(m).First(q => q.IsHidden && q.EncounterType == ET.NONE && q.PieceType != MapPiece.MAP_PIECE_TYPE.BLOCKED);
+		TMap.PutLoot(m, new Loot(Loot.DOOR_COLOR.GREEN), p);
+		p.MapPieceGraphicUI.Setup();
+		p.IsHidden = false;
+		Assert.Contains("[Door_Key_Sprite green]", Program.Label(p.MapPieceGraphicUI.Encounter_Button));
+
+		MapPiece start = TMap.Start(m);
+		Assert.Single(Program.TappableButtons(), b => Program.Label(b).Contains("row " + start.Row + " col " + start.Column + " "));
+	}
+
+	[Fact]
 	public void Rules_LootKinds_EachPickupGivesItsReward()
 	{
 		Scene s = World.Start();
@@ -398,5 +413,23 @@ public class MapTests
 		Assert.Equal("Labs-1", s.MenuManager.LevelNumber_Text.text);
 		Assert.Equal(11, m.MapPieces.GetLength(0));
 		Assert.Equal(1, Lantelin.Saver.Game.Load<int>("AreaExploreInProgress"));
+	}
+
+	[Fact]
+	public void Rules_HostButtons_OverviewShown_TakesTheTaps_ContinueGoesToTheNextSector()
+	{
+		Scene s = World.Start();
+		MapPiece exit = TMap.All(s.MapManager).Single(p => p.EncounterType == ET.EXIT);
+		exit.IsHidden = false;
+		Button exitButton = exit.MapPieceGraphicUI.Encounter_Button;
+		Assert.Contains(exitButton, Program.TappableButtons());
+
+		TMap.Tap(exitButton);
+		Button close = Program.TappableButtons().Single();
+		Assert.Same(TMap.Find(s.SectorOverview.OverviewPanel_GO, "Close_Button"), close);
+		TMap.Tap(close);
+		World.Frames(200);
+		TMap.Tap(Program.TappableButtons().Single());
+		Assert.Equal("Outpost-2", s.MenuManager.LevelNumber_Text.text);
 	}
 }
