@@ -12,7 +12,6 @@ public static class Program
 	const int FramesAfterCommand = 5;   // frames played after each command so Start/coroutines move on
 	const float FrameTimeAfterCommand = 0.02f;
 
-	static Scene scene;
 	static List<Button> lastButtons = new List<Button>();
 	static List<InputField> lastInputs = new List<InputField>();
 
@@ -21,7 +20,7 @@ public static class Program
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
-		scene = SceneBuilder.Build();
+		SceneBuilder.Build();
 		// Start, the first map and the first downloads.
 		Frames(50, FrameTimeAfterCommand);
 		Console.WriteLine("Ready. Type 'help' for the commands.");
@@ -105,7 +104,7 @@ After each command a few short frames run (0.1 s of game time).");
 	public static List<Button> TappableButtons()
 	{
 		List<Button> result = new List<Button>();
-		if (UnityEngine.Object.FindObjectOfType<TapBlocker>() != null)
+		if (TapBlockerShown())
 			return result; // the tap blocker covers the whole screen
 		// A hidden map piece is covered by its Hidden_Image, which takes the tap in the game; the
 		// start cell's first piece object, which its grid slot no longer holds, lies under the real one.
@@ -120,6 +119,11 @@ After each command a few short frames run (0.1 s of game time).");
 			if (b.enabled && b.interactable && !covered.Contains(b) && (window == null || IsUnder(b.transform, window)))
 				result.Add(b);
 		return result;
+	}
+
+	static bool TapBlockerShown()
+	{
+		return UnityEngine.Object.FindObjectOfType<TapBlocker>() != null;
 	}
 
 	// The shown full-screen window drawn last (the topmost: later in the hierarchy), or null.
@@ -138,7 +142,7 @@ After each command a few short frames run (0.1 s of game time).");
 	static void ListButtons()
 	{
 		lastButtons = TappableButtons();
-		if (scene.TapBlocker != null && scene.TapBlocker.gameObject.activeInHierarchy)
+		if (TapBlockerShown())
 			Console.WriteLine("(the tap blocker is shown: no taps now)");
 		for (int i = 0; i < lastButtons.Count; i++)
 			Console.WriteLine("  " + (i + 1) + ". " + Path(lastButtons[i].transform) + Label(lastButtons[i]));
