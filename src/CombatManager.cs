@@ -53,7 +53,7 @@ public class CombatManager : MonoBehaviour
 	public Enemy[,] Enemies = new Enemy[ENEMIES_Y, ENEMIES_X];
 	public List<Enemy> EnemiesList = new List<Enemy>();
 
-	int SelectedWeaponIndex = 0;
+	public int SelectedWeaponIndex = 0;
 
 	List<int> ChanceList = new List<int>();
 	int totalChanceSize = 0;

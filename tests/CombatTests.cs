@@ -252,6 +252,22 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void Rules_WeaponCards_AfterADeath_TheFirstTapSwitches()
+	{
+		Scene s = World.Start();
+		PlayerManager pm = s.PlayerManager;
+		pm.AddWeaponToDoom(WEAPON_TYPE.SHOTGUN);
+		TMap.Fight(s, 100, (1, 1));
+		TMap.Tap(pm.PlayerWeapon_Equiped.WeaponInCombatUI.Weapon_Button);
+		pm.Dead(true);
+
+		pm.AddWeaponToDoom(WEAPON_TYPE.MACHINEGUN);
+		TMap.Fight(s, 100, (1, 1));
+		TMap.Tap(pm.PlayerWeapon_Equiped.WeaponInCombatUI.Weapon_Button);
+		Assert.Equal(WEAPON_TYPE.MACHINEGUN, pm.PlayerWeapon_Equiped.WeaponType);
+	}
+
+	[Fact]
 	public void Rules_AmmoCounters_PickupAndShot_ShownOnEveryHeldAndPanelCard()
 	{
 		Scene s = World.Start();

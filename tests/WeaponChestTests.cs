@@ -99,6 +99,22 @@ public class WeaponChestTests
 		Assert.False(s.RateMe_Panel.activeSelf);
 	}
 
+	[Fact]
+	public void Rules_WeaponUpgrade_HeldWeaponsPanelCardShowsTheNewAmmoCap()
+	{
+		Scene s = World.Start();
+		PlayerManager pm = s.PlayerManager;
+		pm.Data_Weapons.GetEntry((int)WEAPON_TYPE.SHOTGUN).Set_B(1);
+		GiveParts(s, WEAPON_TYPE.SHOTGUN, 1);
+		pm.AddWeaponToDoom(WEAPON_TYPE.SHOTGUN);
+		pm.AddAmmo(20, AMMO_TYPE.SHELLS);
+		pm.Credits = 1000;
+
+		Card(s, WEAPON_TYPE.SHOTGUN).UpgradeButton_Clicked();
+		WeaponBase panel = Array.Find(s.MenuManager.PlayerPanelWeapons_Root.GetComponentsInChildren<WeaponBase>(true), w => w.WeaponType == WEAPON_TYPE.SHOTGUN);
+		Assert.Equal("20/30", panel.WeaponInCombatUI.Ammo_Text.text);
+	}
+
 	// Puts a loot on a shown piece of the map, as the loot roll would.
 	static MapPiece LootPiece(Scene s, Loot loot)
 	{
