@@ -115,19 +115,6 @@ public class WeaponChestTests
 		Assert.Equal("20/30", panel.WeaponInCombatUI.Ammo_Text.text);
 	}
 
-	// Puts a loot on a shown piece of the map, as the loot roll would.
-	static MapPiece LootPiece(Scene s, Loot loot)
-	{
-		foreach (MapPiece p in s.MapManager.MapPieces)
-			if (p != null && p.MapPieceGraphicUI != null && p.PieceType != MapPiece.MAP_PIECE_TYPE.BLOCKED && p.EncounterType == MapPiece.ENCOUNTER_TYPE.NONE)
-			{
-				p.Loot = loot;
-				p.EncounterType = MapPiece.ENCOUNTER_TYPE.LOOT;
-				return p;
-			}
-		throw new Exception("no free piece");
-	}
-
 	[Fact]
 	public void Job_G12_RewardChests_FromLoot_Info_Unlock_Quick_Claim_Restart_Trash()
 	{
@@ -136,7 +123,7 @@ public class WeaponChestTests
 		ChestInfo info = s.ChestInfo;
 		PlayerManager pm = s.PlayerManager;
 
-		LootPiece(s, new Loot(Loot.PICKUP_TYPE.CHEST)).MapPieceGraphicUI.Encounter_Button.onClick.Invoke();
+		TMap.PutLoot(s.MapManager, new Loot(Loot.PICKUP_TYPE.CHEST)).MapPieceGraphicUI.Encounter_Button.onClick.Invoke();
 		Assert.Equal(1, pm.Data_Chests.EntriesCount());
 		RewardChest first = w.ChestSlots[0];
 		Assert.True(first.gameObject.activeSelf);
