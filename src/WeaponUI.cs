@@ -160,7 +160,7 @@ public class WeaponUI : MonoBehaviour
         else
         {
             this.Rank_GO.SetActive(false);
-            this.Upgrade_GO.SetActive(true);
+            this.Upgrade_GO.SetActive(false);
         }
 
         RefreshLevelProgressCounter();

@@ -100,7 +100,7 @@ public class WeaponChestTests
 	}
 
 	[Fact]
-	public void Rules_WeaponUpgrade_HeldWeaponsPanelCardShowsTheNewAmmoCap()
+	public void Rules_WeaponUpgrade_HeldWeaponsCardsOfferNoUpgrade_PanelCardShowsTheNewAmmoCap()
 	{
 		Scene s = World.Start();
 		PlayerManager pm = s.PlayerManager;
@@ -109,9 +109,12 @@ public class WeaponChestTests
 		pm.AddWeaponToDoom(WEAPON_TYPE.SHOTGUN);
 		pm.AddAmmo(20, AMMO_TYPE.SHELLS);
 		pm.Credits = 1000;
+		WeaponBase panel = Array.Find(s.MenuManager.PlayerPanelWeapons_Root.GetComponentsInChildren<WeaponBase>(true), w => w.WeaponType == WEAPON_TYPE.SHOTGUN);
+		// Only the weapons screen upgrades: a held weapon's combat and panel cards keep no button.
+		Assert.False(panel.WeaponInCombatUI.Upgrade_GO.activeSelf);
+		Assert.False(pm.WeaponsFoundInCombat.Find(w => w.WeaponType == WEAPON_TYPE.SHOTGUN).WeaponInCombatUI.Upgrade_GO.activeSelf);
 
 		Card(s, WEAPON_TYPE.SHOTGUN).UpgradeButton_Clicked();
-		WeaponBase panel = Array.Find(s.MenuManager.PlayerPanelWeapons_Root.GetComponentsInChildren<WeaponBase>(true), w => w.WeaponType == WEAPON_TYPE.SHOTGUN);
 		Assert.Equal("20/30", panel.WeaponInCombatUI.Ammo_Text.text);
 	}
 
