@@ -145,6 +145,12 @@ public class LantelinTests
 		t = BrivaVia.Lantelin.Timer.GetTimer("Test");
 		Assert.True(t.IsRunning);
 		Assert.InRange(t.GetRemainingSecondsToAction(), 55, 60);
+		// Starting a running timer again saves its new deadline.
+		SetDeadline("Test", DateTime.Now.AddSeconds(10));
+		BrivaVia.Lantelin.Timer.StartTimer(t);
+		Restart();
+		t = BrivaVia.Lantelin.Timer.GetTimer("Test");
+		Assert.InRange(t.GetRemainingSecondsToAction(), 55, 60);
 		BrivaVia.Lantelin.Timer.StopTimer(t);
 
 		Restart();
@@ -177,6 +183,21 @@ public class LantelinTests
 		Assert.InRange(BrivaVia.Lantelin.Timer.GetTimer("Run").GetRemainingSecondsToAction(), 3, 5);
 		World.Wait(1f);
 		Assert.Single(run);
+
+		// A handler that restarts its timer keeps the full span, and one that registers another
+		// timer leaves the checks running.
+		SetDeadline("Run", DateTime.Now.AddSeconds(-1));
+		Restart();
+		timer = BrivaVia.Lantelin.Timer;
+		TimerAction again = timer.GetTimer("Run");
+		bool lateFired = false;
+		again.ActionReady += n => { timer.StartTimer(again); timer.StartTimer(timer.RegisterTimer("Late", new TimerSpan { seconds = 1 })); };
+		World.Wait(1.1f);
+		Assert.InRange(again.GetRemainingSecondsToAction(), 8, 10);
+		timer.GetTimer("Late").ActionReady += n => lateFired = true;
+		System.Threading.Thread.Sleep(1100);
+		World.Wait(1.1f);
+		Assert.True(lateFired);
 
 		// Energy takes only what fits: 3 of 5 and 4 ready gives 5.
 		BrivaVia.Lantelin.Energy.Food.CurrentAmount = 3;

@@ -105,13 +105,22 @@ namespace BrivaVia
                 System.Object outputValue = easy.JSON.JsonDecode(www.text, ref validJSON);
                 if (validJSON)
                 {
-                    Hashtable ht = (Hashtable)outputValue;
-                    this.Data = new CustomDataData();
-                    this.Data.SetCustomBools((ArrayList)ht["customBools"]);
-                    this.Data.SetCustomInts((ArrayList)ht["customInts"]);
-                    this.Data.SetCustomFloats((ArrayList)ht["customFloats"]);
-                    this.Data.SetCustomStrings((ArrayList)ht["customStrings"]);
-                    this.IsReady = true;
+                    try
+                    {
+                        Hashtable ht = (Hashtable)outputValue;
+                        this.Data = new CustomDataData();
+                        this.Data.SetCustomBools((ArrayList)ht["customBools"]);
+                        this.Data.SetCustomInts((ArrayList)ht["customInts"]);
+                        this.Data.SetCustomFloats((ArrayList)ht["customFloats"]);
+                        this.Data.SetCustomStrings((ArrayList)ht["customStrings"]);
+                        this.IsReady = true;
+                    }
+                    catch (Exception e)
+                    {
+                        // A missing array or a wrong value leaves the data not ready, and the
+                        // callers below still get their answer.
+                        Debug.LogWarning("Custom data can not be read! " + e.Message);
+                    }
                 }
                 else
                 {

@@ -145,9 +145,9 @@ namespace BrivaVia
 				// second late.
 				yield return new WaitForSeconds(1.0f);
 
-				// A handler that registers or unregisters a timer during this loop modifies the
-				// dictionary while it is being enumerated, and that throws.
-				foreach (TimerAction action in actions.Values)
+				// A copy is enumerated, so a handler may register or unregister a timer during
+				// this loop.
+				foreach (TimerAction action in new List<TimerAction>(actions.Values))
 				{
 					action.CheckReadiness();
 				}

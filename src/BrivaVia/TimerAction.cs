@@ -63,8 +63,7 @@ namespace BrivaVia
 			get { return isRunning; }
 			private set
 			{
-				// Saves only when the value actually changes, so a redundant Stop or Start writes
-				// nothing.
+				// Saves only when the value actually changes, so a redundant Stop writes nothing.
 				if (isRunning != value)
 				{
 					isRunning = value;
@@ -119,9 +118,6 @@ namespace BrivaVia
 				// A zero span makes this ratio infinite or NaN.
 				int count = Mathf.FloorToInt((float)elapsedRatio);
 
-				if (ActionReady != null)
-					ActionReady(count + 1);
-
 				for (int i = 0; i < count + 1; i++)
 				{
 					// Advancing in whole steps from the old deadline keeps the schedule aligned.
@@ -131,8 +127,12 @@ namespace BrivaVia
 				}
 
 				// Persisting the new deadline means a restart does not fire the same expiries
-				// again.
+				// again. The handlers run after it, so one that restarts or stops the timer keeps
+				// its own deadline.
 				Save();
+
+				if (ActionReady != null)
+					ActionReady(count + 1);
 			}
 		}
 
@@ -168,9 +168,10 @@ namespace BrivaVia
 		public void StartCountDown()
 		{
 			// Starting again always restarts the full span from now, discarding any remaining
-			// time.
+			// time. The new deadline is saved even when the timer was already running.
 			nextActionDateTime = DateTime.Now.Add(actionTimeSpan);
-			IsRunning = true;
+			isRunning = true;
+			Save();
 		}
 
 		/// <summary>
