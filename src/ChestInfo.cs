@@ -76,9 +76,8 @@ public class ChestInfo : MonoBehaviour
 		OpenForGemsAmount_Text.text = rewardChest.ActualPriceToOpen.ToString();
 		TimeToUnlock_Text.text = RewardChestDisplayed.GetFormatedTimeToOpenString();
 
-		// Starts right away and then ticks every second. Each ShowWindow call adds another repeat,
-		// and only HideChestInfo cancels them, so closing through other paths leaves the ticks
-		// running.
+		// Starts right away and then ticks every second. Every way of closing the window goes
+		// through HideChestInfo, which cancels the repeat.
 		InvokeRepeating("RefreshTimeLeftCoroutine", 0f, 1f);
 
 		// All five chest visuals were turned off above, so exactly one is shown per call. An
@@ -172,7 +171,7 @@ public class ChestInfo : MonoBehaviour
 		if (!MenuManager.instance.TreasureRewardsWindow.IsAnyChestOpeningInProgress()) 
 		{
 			RewardChestDisplayed.StartUnlocking ();
-			gameObject.SetActive (false);
+			HideChestInfo ();
 		}
 		else
 		{
@@ -197,7 +196,7 @@ public class ChestInfo : MonoBehaviour
 
 			MenuManager.instance.TreasureRewardsWindow.SaveTreasureChestsToPF();
 			Debug.Log("Jdu se disablovat");
-			gameObject.SetActive (false);
+			HideChestInfo ();
 		} 
 		else
 		{

@@ -123,6 +123,8 @@ public class MapPiece
 		// For example, ENEMY to LOOT gives TotalEnemies -1 and TotalLoot +1.
 		set
 		{
+			// A piece that already has this encounter is not counted or given enemies again.
+			bool isNewType = encounterType != value;
 			if(encounterType==ENCOUNTER_TYPE.ENEMY && (value==ENCOUNTER_TYPE.LOOT || value==ENCOUNTER_TYPE.EXIT || value==ENCOUNTER_TYPE.DOOR))
 			{
 				//We removed an enemy, so we have to decrement
@@ -138,14 +140,14 @@ public class MapPiece
 			// on it.
 			encounterType = value;
 
-			// Each assignment of ENEMY passes this piece's enemy lists to CombatManager and adds
+			// Each change to ENEMY passes this piece's enemy lists to CombatManager and adds
 			// one to the count.
-			if(EncounterType==ENCOUNTER_TYPE.ENEMY)
+			if(isNewType && EncounterType==ENCOUNTER_TYPE.ENEMY)
 			{
 				CombatManager.instance.GenerateEnemiesForEncounter (EnemyTypes, Enemy_rows, Enemy_columns);
 				MapManager.instance.TotalEnemies++;
 			}
-			if(EncounterType==ENCOUNTER_TYPE.LOOT)
+			if(isNewType && EncounterType==ENCOUNTER_TYPE.LOOT)
 			{
 				MapManager.instance.TotalLoot++;
 			}
@@ -168,15 +170,15 @@ public class MapPiece
 		// touch ExploredMapPieces.
 		set
 		{
+			bool wasHidden = isHidden;
 			isHidden = value;
 			if(MapPieceGraphicUI != null)
 			{
 
 				MapPieceGraphicUI.Hidden_Image.gameObject.SetActive(IsHidden);
 
-				// This counts every assignment of false while a UI exists, not only the first
-				// reveal.
-				if(IsHidden==false)
+				// This counts a reveal while a UI exists, not a piece that was already shown.
+				if(IsHidden==false && wasHidden)
 				{
 					MapManager.instance.ExploredMapPieces++;
 				}

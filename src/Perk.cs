@@ -65,12 +65,12 @@ public class Perk : MonoBehaviour
         // This only runs while the level is still 0, so a perk that already has a level keeps it.
         if (PerkLevel == 0)
         {
-            ObscuredInt common = PlayerManager.instance.Data_Perks.GetEntryBy_A((int)PerkType).Get_B_int();
-            ObscuredInt uncommon = PlayerManager.instance.Data_Perks.GetEntryBy_A((int)PerkType).Get_C_int(); ;
-            ObscuredInt rare = PlayerManager.instance.Data_Perks.GetEntryBy_A((int)PerkType).Get_D_int(); ;
-
             if (PlayerManager.instance.Data_Perks.GetEntryBy_A((int)PerkType) != null)
             {
+                ObscuredInt common = PlayerManager.instance.Data_Perks.GetEntryBy_A((int)PerkType).Get_B_int();
+                ObscuredInt uncommon = PlayerManager.instance.Data_Perks.GetEntryBy_A((int)PerkType).Get_C_int(); ;
+                ObscuredInt rare = PlayerManager.instance.Data_Perks.GetEntryBy_A((int)PerkType).Get_D_int(); ;
+
                 if (PerkRarity == PERK_RARITY.NORMAL)
                 {
                     if (common > 0)

@@ -177,11 +177,11 @@ public class SectorOverview : MonoBehaviour
     {
         yield return new WaitForSeconds(0.001f);
 
-        // Each step adds 2% per multiplier pass, so values reach the target in steps of 2 and may
-        // pass it by 1.
+        // Each step adds 2% per multiplier pass, so values reach the target in steps of 2 and
+        // stop on it.
         for (int i = 0; i < CountMultiplier; i++)
         {
-            amount = amount + 2;
+            amount = Mathf.Min(amount + 2, max);
             SectorPercentage_Text.text = amount + "%";
             if (amount >= 100)
             {

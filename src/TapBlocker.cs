@@ -29,7 +29,8 @@ public class TapBlocker : MonoBehaviour
     {
         gameObject.SetActive(true);
         // The coroutine runs on this object, so disabling it early cancels the hide. Calling again
-        // starts a second timer, and the first one to finish hides it.
+        // replaces the running timer, so the blocker stays for the latest time asked.
+        StopAllCoroutines();
         StartCoroutine(Wait(waitSeconds));
     }
 }

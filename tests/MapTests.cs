@@ -219,6 +219,13 @@ public class MapTests
 		}
 		// The perk case of the ordinary roll was met, so its loot is counted once (issue 6.2).
 		Assert.True(perkLoot > 0, "no perk loot of the ordinary roll on these seeds: add seeds");
+
+		// An encounter set again on a piece that has it is not counted or filled again.
+		MapPiece group = TMap.All(m).First(p => p.EncounterType == ET.ENEMY);
+		int enemies = m.TotalEnemies, size = group.EnemyTypes.Count;
+		group.EncounterType = ET.ENEMY;
+		Assert.Equal(enemies, m.TotalEnemies);
+		Assert.Equal(size, group.EnemyTypes.Count);
 	}
 
 	// Finds a shown loot or enemy piece that hides a corridor behind it, and the piece hidden there.

@@ -64,6 +64,8 @@ public class PerkTests
 		Assert.Single(pm.Player.Perks);
 		Assert.Equal("No new perks available!", s.MessageWindow.Message_Text.text);
 		Assert.Equal(100 + per * level, pm.Player.Health_Max);
+		// A type with no data row is set up as unknown.
+		Assert.False(Give<Perk_Medic>(s, R.NORMAL, 0).IsPerkKnown());
 	}
 
 	[Fact]
