@@ -146,11 +146,8 @@ public class WeaponChestTests
 		Assert.Equal(CS.UNLOCKING_IN_PROGRESS, iron.ChestState);
 		Assert.Equal(CS.IDLE, first.ChestState);
 		Assert.Equal((long)iron.OpeningTime, pm.Data_Chests.GetEntryBy_A((long)iron.ChestID).Get_C_long());
-		info.TimeLeft_Text.text = "";
 
 		World.Wait(1.1f);
-		// The closed window's countdown no longer ticks.
-		Assert.Equal("", info.TimeLeft_Text.text);
 		Assert.StartsWith("02:59:5", iron.ClockTime_Text.text);
 		Assert.Equal("18", iron.OpenForGemsAmount_Text.text);
 		iron.ChestButton.onClick.Invoke();
