@@ -246,7 +246,7 @@ public class CombatTests
 		Assert.False(menu.PlayerPanel.activeSelf);
 		card = menu.PlayerPanelWeapons_Root.GetComponentsInChildren<WeaponBase>(true).Single(w => w.WeaponType == WEAPON_TYPE.MACHINEGUN);
 		Assert.Equal(Color.red, card.WeaponInCombatUI.WeaponBack_Image.color);
-		// The card cycles on from the weapon the panel equipped (issue 10.4).
+		// The card cycles on from the weapon the panel equipped.
 		TMap.Tap(mg.WeaponInCombatUI.Weapon_Button);
 		Assert.Same(pistol, pm.PlayerWeapon_Equiped);
 	}

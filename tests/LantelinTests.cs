@@ -1,4 +1,4 @@
-// Lantelin services (jobs L1 to L14) through the scene the host builds, then the rules they rest on.
+// Lantelin services through the scene the host builds, then the rules they rest on.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -217,7 +217,7 @@ public class MapTests
 				Assert.All(p.EnemyTypes, t => Assert.True(Mathf.RoundToInt(10 * (9 - 4 * Mathf.Pow(1 + (int)t - progress, 2))) > 0));
 			}
 		}
-		// The perk case of the ordinary roll was met, so its loot is counted once (issue 6.2).
+		// The perk case of the ordinary roll was met, so its loot is counted once.
 		Assert.True(perkLoot > 0, "no perk loot of the ordinary roll on these seeds: add seeds");
 
 		// An encounter set again on a piece that has it is not counted or filled again.

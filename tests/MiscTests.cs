@@ -1,4 +1,4 @@
-// G14 tooltips and tap blocker, G15 sounds, G18 lifecycle helpers, G19 effects.
+// Tooltips and the tap blocker, sounds, lifecycle helpers, effects.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -149,7 +149,7 @@ public class PerkTests
 		Assert.Equal(1, Alerts(s, "GhostWalker"));
 		Drop(p);
 
-		// Medic: a 20 point medikit with a 0.2 bonus adds 4 more (issue 6.3).
+		// Medic: a 20 point medikit with a 0.2 bonus adds 4 more.
 		p = Give<Perk_Medic>(s, R.NORMAL, 5);
 		doom.Health_Current = 50;
 		TMap.Tap(TMap.PutLoot(s.MapManager, new Loot(MEDIKIT_TYPE.NORMAL, 0)));
@@ -186,7 +186,7 @@ public class PerkTests
 		TMap.Tap(s.CombatManager.Enemies[1, 1]);
 		Assert.Equal(15, pm.Ammo_Current[AMMO_TYPE.BULLETS]);
 		Assert.Equal(1, Alerts(s, "Scavenger"));
-		// A pistol shot spends nothing: no roll, no alert (issue 10.3).
+		// A pistol shot spends nothing: no roll, no alert.
 		s.CombatManager.EquipWeapon(WEAPON_TYPE.PISTOL);
 		TMap.Tap(s.CombatManager.Enemies[1, 1]);
 		Assert.Equal(1, Alerts(s, "Scavenger"));
@@ -223,7 +223,7 @@ public class PerkTests
 		Assert.Equal(10, pm.Ammo_Current[AMMO_TYPE.ROCKETS]);
 		Assert.Equal(3, Alerts(s, "Assault") + Alerts(s, "Tesla") + Alerts(s, "Heavy"));
 
-		// Irradiated (level 1): more than 22 shots in one sector kill; the count restarts each sector (issue 6.4).
+		// Irradiated (level 1): more than 22 shots in one sector kill; the count restarts each sector.
 		cm.EquipWeapon(WEAPON_TYPE.PISTOL);
 		Doom doom = pm.Player;
 		Give<Perk_Cancer>(s, R.NORMAL, 1);

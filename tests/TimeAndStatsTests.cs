@@ -1,4 +1,4 @@
-// Game time services (G16), the plain Timer (G17), BehaviouralMonitor (G20) and stats (G21).
+// Game time services, the plain Timer, BehaviouralMonitor and stats.
 using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Drives a Timer from a scene object's Update with game time, as the Timer expects.
-public class TlanTimerDriver : MonoBehaviour
+public class TimerDriver : MonoBehaviour
 {
 	public global::Timer timer;
 	void Update() { timer.Update(Services.GameTime.tpf); }
@@ -99,7 +99,7 @@ public class TimeAndStatsTests
 
 	static global::Timer Drive(global::Timer t)
 	{
-		new GameObject("TimerDriver").AddComponent<TlanTimerDriver>().timer = t;
+		new GameObject("TimerDriver").AddComponent<TimerDriver>().timer = t;
 		return t;
 	}
 
@@ -110,7 +110,7 @@ public class TimeAndStatsTests
 		int once = 0, repeat = 0, real = 0;
 		global::Timer a = Drive(new global::Timer { Time = 1f });
 		a.TimeIsUpEvent += () => once++;
-		a.UpdatingMono = Object.FindObjectOfType<TlanTimerDriver>();
+		a.UpdatingMono = Object.FindObjectOfType<TimerDriver>();
 		Drive(new global::Timer { AutoOff = false, Time = 0.5f }).TimeIsUpEvent += () => repeat++;
 		Drive(new global::Timer { AutoOff = false, RealTime = true, Time = 1f }).TimeIsUpEvent += () => real++;
 		World.Frames(9, 0.1f);

@@ -1,4 +1,4 @@
-// G11 weapons screen, G12 reward chests, G13 special ad chest, and the rules they rest on.
+// Weapons screen, reward chests, special ad chest, and the rules they rest on.
 using System;
 using Doom_Namespace;
 using UnityEngine;
@@ -252,7 +252,7 @@ public class WeaponChestTests
 	}
 
 	[Fact]
-	public void Rules_Issue6_SpeedUpChestOpening_WritesTimeToColumnC_KeepsId()
+	public void Rules_SpeedUpChestOpening_WritesTimeToColumnC_KeepsId()
 	{
 		Scene s = World.Start();
 		TreasureRewardsWindow w = s.TreasureRewardsWindow;
