@@ -209,23 +209,22 @@ public class CombatManager : MonoBehaviour
 
 
 	// Spawne konkretniho enemyho na konkretni lokaci v gridu
-	void AddEnemy(int i, int y, Enemy.ENEMY_TYPE enemyType)
+	void AddEnemy(int row, int column, Enemy.ENEMY_TYPE enemyType)
 	{
-		// Here i is the row and y is the column. Columns step +350 on x and rows step -350 on y,
-		// so row 0 sits at the top.
+		// Columns step +350 on x and rows step -350 on y, so row 0 sits at the top.
 		NumberOfEnemies++;
 		GameObject enemy_GO = Instantiate (PrefabManager.instance.Enemy_Prefab);
 		enemy_GO.transform.SetParent (Enemies_Root.transform);		
-		enemy_GO.transform.localPosition = new Vector3 (y * SPACING, i * -SPACING, 0);
+		enemy_GO.transform.localPosition = new Vector3 (column * SPACING, row * -SPACING, 0);
 		enemy_GO.transform.localScale = new Vector3 (1, 1, 1);
 
 		Enemy enemy = enemy_GO.GetComponent<Enemy>();
 		enemy.Enemy_Type = enemyType;
 		enemy.Setup();
-		enemy.Row = i; 
-		enemy.Column= y;
+		enemy.Row = row; 
+		enemy.Column= column;
 
-		Enemies [i, y] = enemy;
+		Enemies [row, column] = enemy;
 
 		EnemiesList.Add(enemy);
 	}

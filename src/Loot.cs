@@ -176,11 +176,11 @@ public class Loot : System.Object
 		Debug.Log("Davam Loot");
 	}
 
-	public void CreateUI(Transform position)
+	public void CreateUI(Transform parent)
 	{
 		// The popup starts as a child of the given transform, at zero offset and unit scale.
 		GameObject _loot = GameObject.Instantiate(PrefabManager.instance.PickupPopup_Prefab);
-		_loot.transform.SetParent(position.transform);
+		_loot.transform.SetParent(parent.transform);
 		_loot.transform.localPosition = new Vector3(0f,0f,0f);
 		_loot.transform.localScale = new Vector3(1f,1f,1f);
 		

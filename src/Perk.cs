@@ -238,7 +238,7 @@ public class Perk : MonoBehaviour
     {
 
     }
-    protected virtual void OnDamageInflictedToDoom(DamageInfo amount)
+    protected virtual void OnDamageInflictedToDoom(DamageInfo _dmgInfo)
     {
 
     }

@@ -17,28 +17,28 @@ public class Perk_Abomination : Perk
     {
         get
         {
-            float count = 0;
+            float chance = 0;
 
             if (PerkRarity == PERK_RARITY.UNCOMMON)
             {
-                count = (BONUS_CRIT_CHANCE_INCREMENT * PerkLevel) * 1.5f;
+                chance = (BONUS_CRIT_CHANCE_INCREMENT * PerkLevel) * 1.5f;
             }
             else if (PerkRarity == PERK_RARITY.RARE)
             {
-                count = (BONUS_CRIT_CHANCE_INCREMENT * (PerkLevel)) * 2.0f;
+                chance = (BONUS_CRIT_CHANCE_INCREMENT * (PerkLevel)) * 2.0f;
             }
             else
             {
-                count = (BONUS_CRIT_CHANCE_INCREMENT) * (PerkLevel);
+                chance = (BONUS_CRIT_CHANCE_INCREMENT) * (PerkLevel);
             }
 
-            if(count <= 0.01f)
+            if(chance <= 0.01f)
             {
-                count = 0.01f; ;
+                chance = 0.01f; ;
             }
 
 
-            return count;
+            return chance;
         }
 
     }

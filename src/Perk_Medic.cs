@@ -4,7 +4,7 @@ using CodeStage.AntiCheat.ObscuredTypes; using DarkTonic.MasterAudio;
 public class Perk_Medic: Perk
 {
 
-    private const float CHANCE_INCREMENT = 0.04f;
+    private const float BONUS_HEALTH_INCREMENT = 0.04f;
 
 
     /// <summary>
@@ -24,7 +24,7 @@ public class Perk_Medic: Perk
             }
             else
             {
-                return (CHANCE_INCREMENT) * PerkLevel;
+                return (BONUS_HEALTH_INCREMENT) * PerkLevel;
             }
         }
 

@@ -96,12 +96,12 @@ public class SectorOverview : MonoBehaviour
 
     private void CalculatePentagramReward()
     {
-        int  a = 10;
-        ObscuredFloat b = 0.2f;
-        // c is a global sector index. Example: AreaID 1, MAX_SECTORS 5, progress 2 gives c = 7, so
-        // the reward is round(7*7*0.2+10) = 20 credits per star.
-        ObscuredInt c = (int)MenuManager.instance.GetCurrentAreaInfo().AreaID * (int)MenuManager.instance.GetCurrentAreaInfo().MAX_SECTORS + (int)MenuManager.instance.GetCurrentAreaInfo().AreaProgressThisRun;        
-        CreditsRewardPerPentagram = Mathf.RoundToInt((int)c * (int)c * (float)b + a);
+        int  baseReward = 10;
+        ObscuredFloat rewardFactor = 0.2f;
+        // Example: AreaID 1, MAX_SECTORS 5, progress 2 gives sectorIndex = 7, so the reward is
+        // round(7*7*0.2+10) = 20 credits per star.
+        ObscuredInt sectorIndex = (int)MenuManager.instance.GetCurrentAreaInfo().AreaID * (int)MenuManager.instance.GetCurrentAreaInfo().MAX_SECTORS + (int)MenuManager.instance.GetCurrentAreaInfo().AreaProgressThisRun;        
+        CreditsRewardPerPentagram = Mathf.RoundToInt((int)sectorIndex * (int)sectorIndex * (float)rewardFactor + baseReward);
         BonusStarReward_Text.text = CreditsRewardPerPentagram.ToString();
     }
 

@@ -225,9 +225,9 @@ public class Timer
 
 			// Keeps the same fraction remaining. For example, 2 s left of 4 s remapped to 10 s
 			// gives 5 s.
-			float ratio = remainingTime * (newTime / oldTime);
+			float newRemainingTime = remainingTime * (newTime / oldTime);
 			timeToTime = newTime;
-			remainingTime = ratio;
+			remainingTime = newRemainingTime;
 		}
 	}
 	#endregion

@@ -260,19 +260,19 @@ public class WeaponBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Every pass fires a shot, but b only advances on a 50% roll, so each queued shot yields about
-	/// two bonus shots on average. Afterwards only one queued shot is removed.
+	/// Every pass fires a shot, but consumedShots only advances on a 50% roll, so each queued shot
+	/// yields about two bonus shots on average. Afterwards only one queued shot is removed.
 	/// </summary>
 	IEnumerator ShotMoreMinigunshots()
 	{
-		int b = 0;
+		int consumedShots = 0;
 		
-		while (b < additionalShots)
+		while (consumedShots < additionalShots)
 		{
 			yield return new WaitForSeconds(0.25f);
 			if (PrefabManager.instance.RollDice(0.5f))
 			{
-				b++;
+				consumedShots++;
 			}
 
 			Enemy target = CombatManager.instance.GetRandomEnemy();

@@ -33,13 +33,13 @@ namespace BrivaVia
                 Initialize();
                 // Negative values clamp to 0. With a balance of 5, setting -3 stores 0, and the
                 // decrease stat records 5.
-                var oldValue = Mathf.Max(0, value);
+                var newValue = Mathf.Max(0, value);
 
-                if ((int)amount != oldValue)
+                if ((int)amount != newValue)
                 {
-                    var diff = oldValue - (int)amount;
+                    var diff = newValue - (int)amount;
 
-                    amount = oldValue;
+                    amount = newValue;
                     Save();
 
                     // Stats receive the actual change after clamping, always as a positive number:
