@@ -277,11 +277,9 @@ public class CombatManager : MonoBehaviour
 	{
 		bool allEnemiesDead = true;
 
-		int count = ENEMIES_X;
-		for (int f = 0; f < count; f++) 
+		for (int f = 0; f < ENEMIES_X; f++) 
 		{
-			int countY = ENEMIES_Y;
-			for (int i = 0; i < countY; i++) 
+			for (int i = 0; i < ENEMIES_Y; i++) 
 			{
 				// The check looks at grid slots, not Enemy state, so slots must be set to null
 				// elsewhere when an enemy dies.

@@ -40,7 +40,7 @@ public class Loot : System.Object
 	{
 		PickupType = PICKUP_TYPE.AMMO;
 		AmmoType = _ammoType;
-		Amount = (ObscuredInt)_amount;
+		Amount = _amount;
 	}
 
 	public Loot(PICKUP_TYPE _pickupType)
@@ -51,7 +51,7 @@ public class Loot : System.Object
 	public Loot(PICKUP_TYPE _pickupType, int _amount)
 	{
 		PickupType = _pickupType;
-		Amount = (ObscuredInt)_amount;
+		Amount = _amount;
 	}
 
 	/// <summary>
@@ -62,7 +62,7 @@ public class Loot : System.Object
 	{
 		PickupType = PICKUP_TYPE.HEALTH;
 		MedikitType = _medikitType;
-		Amount = (ObscuredInt)(_amount + PrefabManager.instance.GetMedikitHeal(_medikitType));
+		Amount = _amount + PrefabManager.instance.GetMedikitHeal(_medikitType);
 	}
 
 	public void GiveLoot()
@@ -184,9 +184,7 @@ public class Loot : System.Object
 		_loot.transform.localPosition = new Vector3(0f,0f,0f);
 		_loot.transform.localScale = new Vector3(1f,1f,1f);
 		
-		LootPopup _lootType = _loot.GetComponent<LootPopup>();
-		
-		LootUI = _lootType;
+		LootUI = _loot.GetComponent<LootPopup>();
 		// Owner must be assigned before Setup, which reads it.
 		LootUI.Owner = this;
 		LootUI.Setup();

@@ -252,7 +252,7 @@ public class MapPiece
 		}
 
 		//Avoid dead ends
-		if(Random.Range(0f, 1f) > (float)0.2f)
+		if(Random.Range(0f, 1f) > 0.2f)
 		{
 			if(EligibleMapPieceTypes.Count>1)
 			{
@@ -447,8 +447,7 @@ public class MapPiece
 		pieceGO.transform.SetParent(MapManager.instance.TopologyParent_GO.transform);
 		pieceGO.transform.localPosition = new Vector3(0f, 0f, 0f);
 		pieceGO.transform.localScale = new Vector3(1f, 1f, 1f);
-		MapPieceUI pieceUI = pieceGO.GetComponent<MapPieceUI>();
-		MapPieceGraphicUI = pieceUI;
+		MapPieceGraphicUI = pieceGO.GetComponent<MapPieceUI>();
 		MapPieceGraphicUI.owner = this;
 		MapPieceGraphicUI.Setup();
 	}

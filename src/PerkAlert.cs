@@ -34,7 +34,6 @@ public class PerkAlert : MonoBehaviour {
 		Vector3 startPosition = this.gameObject.transform.position;
 		// z is set to 1 instead of being copied from the start position.
 		Vector3 endPosition = new Vector3(this.gameObject.transform.position.x, this.gameObject.transform.position.y + fullMoveCycle, 1.0f);
-		Vector3 cachedEndPosition = endPosition;
 
         AudioManager.instance.PlaySound(AudioManager.AUDIO_ID.PERK_ALERT);
 

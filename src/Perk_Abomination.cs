@@ -113,8 +113,7 @@ public class Perk_Abomination : Perk
         // increment. With a cap of 5 and a step of 2, it stops at 6.
         if(healthGained < MaxHealthBonusTotal)
         {
-            Doom player = PlayerManager.instance.Player;
-                player.Health_Max += BonusHealthIncrementTotal;
+                PlayerManager.instance.Player.Health_Max += BonusHealthIncrementTotal;
                 PerkAlert.SpawnPerkAlert(PlayerManager.instance.Player.transform, PerkName);
                 healthGained += BonusHealthIncrementTotal;
         }
@@ -151,8 +150,7 @@ public class Perk_Abomination : Perk
     /// </summary>
     public override void Dead()
     {
-        Doom player = PlayerManager.instance.Player;
-        player.Health_Max -= healthGained;
+        PlayerManager.instance.Player.Health_Max -= healthGained;
 
         if (PlayerManager.instance.Player.Health_Current > PlayerManager.instance.Player.Health_Max)
         {

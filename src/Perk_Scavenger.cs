@@ -100,11 +100,9 @@ public class Perk_Scavenger : Perk
 
 	public override void Dead ()
 	{
-		Doom doom = PlayerManager.instance.Player;
-		
 		// This must remove exactly what ApplyPerk added, so BonusHealth has to give the same value
 		// at both calls.
-		doom.Health_Max -= BonusHealth;
+		PlayerManager.instance.Player.Health_Max -= BonusHealth;
 		
 		// Current health is clamped only when it now exceeds the lowered maximum.
 		if ( PlayerManager.instance.Player.Health_Current > PlayerManager.instance.Player.Health_Max )
@@ -117,9 +115,7 @@ public class Perk_Scavenger : Perk
 	{
 		base.ApplyPerk ();
 		
-		Doom doom = PlayerManager.instance.Player;
-		
-		doom.Health_Max += BonusHealth;
+		PlayerManager.instance.Player.Health_Max += BonusHealth;
 		
 		// Applying the perk also refills the player to full health.
 		PlayerManager.instance.Player.Health_Current = PlayerManager.instance.Player.Health_Max ;

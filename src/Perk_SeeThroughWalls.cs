@@ -79,10 +79,8 @@ public class Perk_SeeThroughWalls : Perk
 	{
 		base.ApplyPerk ();
 
-		Doom doom = PlayerManager.instance.Player;
-
 		// Dead subtracts BonusHealth, so rarity and level must not change between the two calls.
-		doom.Health_Max += BonusHealth;
+		PlayerManager.instance.Player.Health_Max += BonusHealth;
 
 		PlayerManager.instance.Player.Health_Current = PlayerManager.instance.Player.Health_Max ;
 	}
@@ -119,9 +117,7 @@ public class Perk_SeeThroughWalls : Perk
 
 	public override void Dead ()
 	{
-		Doom doom = PlayerManager.instance.Player;
-
-		doom.Health_Max -= BonusHealth;
+		PlayerManager.instance.Player.Health_Max -= BonusHealth;
 
 		if ( PlayerManager.instance.Player.Health_Current > PlayerManager.instance.Player.Health_Max )
 			PlayerManager.instance.Player.Health_Current = PlayerManager.instance.Player.Health_Max;

@@ -52,7 +52,7 @@ public class Perk_SplashDamageBoost : Perk
 		if ( _dmgInfo.IsSplashDamage )
 		{
 			// The cast truncates the result, for example 10 * 1.12 = 11.2 becomes 11.
-			_dmgInfo.Amount  = (int)((float)_dmgInfo.Amount * (SplashDamageBonusTotal + 1f));
+			_dmgInfo.Amount  = (int)(_dmgInfo.Amount * (SplashDamageBonusTotal + 1f));
 		}
 	}
 }

@@ -26,9 +26,7 @@ public class Perk_Vigor : Perk
 	{
 		base.ApplyPerk ();
 
-		Doom doom = PlayerManager.instance.Player;
-
-		doom.Health_Max += BonusHealthTotal;
+		PlayerManager.instance.Player.Health_Max += BonusHealthTotal;
 
 		// Applying the perk refills the player to the new maximum.
 		PlayerManager.instance.Player.Health_Current = PlayerManager.instance.Player.Health_Max ;
@@ -72,11 +70,9 @@ public class Perk_Vigor : Perk
 	{
 		Debug.Log ("vigor dead");
 
-		Doom doom = PlayerManager.instance.Player;
-		
 		// This must remove exactly what ApplyPerk added, so the getter has to return the same
 		// value at both calls.
-		doom.Health_Max -= BonusHealthTotal;
+		PlayerManager.instance.Player.Health_Max -= BonusHealthTotal;
 
 		if ( PlayerManager.instance.Player.Health_Current > PlayerManager.instance.Player.Health_Max )
 			PlayerManager.instance.Player.Health_Current = PlayerManager.instance.Player.Health_Max;

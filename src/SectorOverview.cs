@@ -186,7 +186,7 @@ public class SectorOverview : MonoBehaviour
             if (amount >= 100)
             {
                 SectorPercentage_Text.text = "100%";
-                GameObject starGO = PrefabManager.instance.SpawnGameobject(PrefabManager.instance.Star_Gained_Prefab, star.transform, 1.0f);
+                PrefabManager.instance.SpawnGameobject(PrefabManager.instance.Star_Gained_Prefab, star.transform, 1.0f);
                 PrefabManager.instance.CameraShake.Shake();                
                 StartEffect(star.transform, GoldFromStars_EndPosition_GO.transform);                
                 // Setting i to CountMultiplier leaves the loop early after moving on to the next

@@ -8,7 +8,7 @@ public class WFX_Demo_New : MonoBehaviour
 
 	public GameObject spawnParticle()
 	{
-		GameObject copy = (GameObject)Instantiate(particle);
+		GameObject copy = Instantiate(particle);
 		Debug.Log("WFX_Demo_New spawned " + copy.name);
 		return copy;
 	}

@@ -216,9 +216,7 @@ namespace BrivaVia
 		/// </summary>
 		public bool ElapsedAtLeastXHours(System.DateTime futureEvent, System.DateTime pastEvent, int hoursElapsed)
 		{
-			System.TimeSpan timeTospan = futureEvent.Subtract(pastEvent);
-
-			return timeTospan.TotalHours >= hoursElapsed;
+			return futureEvent.Subtract(pastEvent).TotalHours >= hoursElapsed;
 		}
 
 		public string GetFormatedAmount(int amount)

@@ -229,8 +229,7 @@ namespace BrivaVia
 		/// </summary>
 		public void GiveBlood(int amount)
 		{
-			PlayerManager pm = PlayerManager.instance;
-			pm.Blood += amount;
+			PlayerManager.instance.Blood += amount;
 		}
 	}
 }
