@@ -83,7 +83,7 @@ public class Perk_Abomination : Perk
             }
             else
             {
-                return Mathf.RoundToInt((1) * PerkLevel);
+                return Mathf.RoundToInt(MAX_HEALTH_BONUS * PerkLevel);
             }
         }
 

@@ -35,7 +35,7 @@ public class Perk_Commando : Perk
         }
         else
         {
-            BonusDamageTotal = (1) * PerkLevel;
+            BonusDamageTotal = BONUS_DAMAGE_INCREMENT * PerkLevel;
         }
 
 

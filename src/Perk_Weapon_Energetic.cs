@@ -16,7 +16,7 @@ public class Perk_Weapon_Energetic : Perk
 	{
 		get
 		{
-			return 1 * (int)PerkLevel;
+			return STARTING_AMMO_INCREMENT * (int)PerkLevel;
 		}
 	}
 	
